@@ -1,0 +1,92 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.ServiceModel;
+using System.Text;
+using Jalvodor.Wcf.Services;
+using Xunit;
+
+namespace Jalvodor.Tests
+{
+    /// <summary>
+    /// Runs the built programs under mono; one class, so the tests take the port one after another.
+    /// </summary>
+    public class ProgramTests
+    {
+        private static string Run(string exe, string input, out int exitCode)
+        {
+            var startInfo = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe))
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                StandardOutputEncoding = Encoding.UTF8,
+            };
+            using (Process process = Process.Start(startInfo))
+            {
+                process.StandardInput.Write(input);
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                exitCode = process.ExitCode;
+                return output;
+            }
+        }
+
+        [Fact]
+        public void TestConsolePrintsAnEmptyLine()
+        {
+            Assert.Equal(Environment.NewLine, Run("Jalvodor.TestConsole.exe", "", out int exitCode));
+            Assert.Equal(0, exitCode);
+        }
+
+        [Fact]
+        public void ClientPrintsTheEmailsOfTheMembersItAsksFor()
+        {
+            var host = new ServiceHost(typeof(AccountService));
+            host.Open();
+            try
+            {
+                string output = Run("Jalvodor.Wcf.Client.exe", "\nlisi\n\n", out _);
+                Assert.Contains("zhangsan@mail.example", output);
+                Assert.Contains("lisi@mail.example", output);
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void ClientPrintsTheErrorWhenNoServiceRuns()
+        {
+            Assert.Contains("EndpointNotFoundException", Run("Jalvodor.Wcf.Client.exe", "\n\n", out _));
+        }
+
+        [Fact]
+        public void HostingOpensTheServiceAndClosesItAfterAKey()
+        {
+            string output = Run("Jalvodor.Wcf.Hosting.exe", "x", out int exitCode);
+            Assert.Contains("监听地址：http://localhost:8731/AccountService", output);
+            Assert.Contains("已成功关闭。", output);
+            Assert.Equal(0, exitCode);
+        }
+
+        [Fact]
+        public void HostingPrintsTheErrorWhenThePortIsTaken()
+        {
+            var host = new ServiceHost(typeof(AccountService));
+            host.Open();
+            try
+            {
+                string output = Run("Jalvodor.Wcf.Hosting.exe", "", out _);
+                Assert.Contains("Exception", output);
+                Assert.DoesNotContain("服务启动完毕", output);
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+    }
+}
