@@ -22,6 +22,8 @@ namespace Jalvodor.Tests
                 RedirectStandardOutput = true,
                 StandardOutputEncoding = Encoding.UTF8,
             };
+            // Mono writes the console in the locale's encoding, so the child is told to use UTF-8.
+            startInfo.EnvironmentVariables["LANG"] = "C.UTF-8";
             using (Process process = Process.Start(startInfo))
             {
                 process.StandardInput.Write(input);
