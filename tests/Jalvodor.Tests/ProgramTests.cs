@@ -35,6 +35,21 @@ namespace Jalvodor.Tests
             }
         }
 
+        private static string RunWhileTheServiceIsOpen(string exe, string input)
+        {
+            // The service is opened as the hosting program opens it, from the configuration.
+            var host = new ServiceHost(typeof(AccountService));
+            host.Open();
+            try
+            {
+                return Run(exe, input, out _);
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
         [Fact]
         public void TestConsolePrintsAnEmptyLine()
         {
@@ -45,18 +60,9 @@ namespace Jalvodor.Tests
         [Fact]
         public void ClientPrintsTheEmailsOfTheMembersItAsksFor()
         {
-            var host = new ServiceHost(typeof(AccountService));
-            host.Open();
-            try
-            {
-                string output = Run("Jalvodor.Wcf.Client.exe", "\nlisi\n\n", out _);
-                Assert.Contains("zhangsan@mail.example", output);
-                Assert.Contains("lisi@mail.example", output);
-            }
-            finally
-            {
-                host.Close();
-            }
+            string output = RunWhileTheServiceIsOpen("Jalvodor.Wcf.Client.exe", "\nlisi\n\n");
+            Assert.Contains("zhangsan@mail.example", output);
+            Assert.Contains("lisi@mail.example", output);
         }
 
         [Fact]
@@ -77,18 +83,9 @@ namespace Jalvodor.Tests
         [Fact]
         public void HostingPrintsTheErrorWhenThePortIsTaken()
         {
-            var host = new ServiceHost(typeof(AccountService));
-            host.Open();
-            try
-            {
-                string output = Run("Jalvodor.Wcf.Hosting.exe", "", out _);
-                Assert.Contains("Exception", output);
-                Assert.DoesNotContain("服务启动完毕", output);
-            }
-            finally
-            {
-                host.Close();
-            }
+            string output = RunWhileTheServiceIsOpen("Jalvodor.Wcf.Hosting.exe", "");
+            Assert.Contains("Exception", output);
+            Assert.DoesNotContain("服务启动完毕", output);
         }
     }
 }
