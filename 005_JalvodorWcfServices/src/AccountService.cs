@@ -27,6 +27,7 @@ namespace Jalvodor.Wcf.Services
             var converter = new KnownTypeExpressionXmlConverter(resolver);
             var serializer = new ExpressionSerializer(resolver, new CustomExpressionXmlConverter[] { converter });
             Expression<Func<Member, bool>> predicate = serializer.Deserialize<Func<Member, bool>>(xmlPredicate);
+            new PredicateValidator().Visit(predicate);
             return DataSource.SingleOrDefault(predicate.Compile());
         }
 

@@ -14,11 +14,16 @@ namespace Jalvodor.Tests
     {
         private static Member GetMember(string userName)
         {
-            // The serializer is set up as the client sets it up, and the name is a captured local.
+            Expression<Func<Member, bool>> lambda = m => m.UserName == userName;
+            return GetMember(lambda);
+        }
+
+        private static Member GetMember(Expression<Func<Member, bool>> lambda)
+        {
+            // The serializer is set up as the client sets it up.
             var typeResolver = new TypeResolver(new List<Assembly> { typeof(Member).Assembly, typeof(ExpressionType).Assembly, typeof(IQueryable).Assembly },
                                                 new[] { typeof(Member) });
             var serializer = new ExpressionSerializer(typeResolver, new[] { new KnownTypeExpressionXmlConverter(typeResolver) });
-            Expression<Func<Member, bool>> lambda = m => m.UserName == userName;
             return new AccountService().GetMember(serializer.Serialize(lambda));
         }
 
@@ -34,6 +39,17 @@ namespace Jalvodor.Tests
         public void GetMemberReturnsNullWhenNoMemberMatches()
         {
             Assert.Null(GetMember("nobody"));
+        }
+
+        [Fact]
+        public void GetMemberRunsNoPredicateThatDoesMoreThanCompare()
+        {
+            // m => (m.Email = "x") == "x" would overwrite the e-mails of the service's members.
+            ParameterExpression m = Expression.Parameter(typeof(Member), "m");
+            Expression assign = Expression.Assign(Expression.Property(m, "Email"), Expression.Constant("x"));
+            var lambda = Expression.Lambda<Func<Member, bool>>(Expression.Equal(assign, Expression.Constant("x")), m);
+            Assert.Throws<NotSupportedException>(() => GetMember(lambda));
+            Assert.Equal("zhangsan@mail.example", GetMember("zhangsan").Email);
         }
     }
 }

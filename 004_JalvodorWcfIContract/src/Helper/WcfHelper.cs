@@ -53,6 +53,11 @@ namespace Jalvodor.Wcf.IContract.Helper
                 obj.Close();
                 throw;
             }
+            finally
+            {
+                // The channel is closed or aborted by now; closing the factory releases what it holds.
+                channelFactory.Close();
+            }
         }
 
     }
