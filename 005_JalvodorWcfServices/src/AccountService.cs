@@ -17,13 +17,13 @@ namespace Jalvodor.Wcf.Services
 
         public Member GetMember(XElement xmlPredicate)
         {
-            var assmebly = new List<Assembly>
+            var assemblies = new List<Assembly>
             {
                 typeof(Member).Assembly,
                 typeof(ExpressionType).Assembly,
                 typeof(IQueryable).Assembly,
             };
-            var resolver = new TypeResolver(assmebly, new[] { typeof(Member) });
+            var resolver = new TypeResolver(assemblies, new[] { typeof(Member) });
             var converter = new KnownTypeExpressionXmlConverter(resolver);
             var serializer = new ExpressionSerializer(resolver, new CustomExpressionXmlConverter[] { converter });
             Expression<Func<Member, bool>> predicate = serializer.Deserialize<Func<Member, bool>>(xmlPredicate);

@@ -18,39 +18,39 @@ namespace Jalvodor.Wcf.IContract.Helper
             // "*" takes this contract's endpoint from the application configuration instead of
             // naming one.
             ChannelFactory<TContract> channelFactory = new ChannelFactory<TContract>("*");
-            TContract contact = channelFactory.CreateChannel();
-            ICommunicationObject obj = contact as ICommunicationObject;
-            if (obj == null)
+            TContract channel = channelFactory.CreateChannel();
+            ICommunicationObject communicationObject = channel as ICommunicationObject;
+            if (communicationObject == null)
             {
                 throw new ArgumentException("执行远程方法时服务契约代理协议为空。");
             }
             try
             {
-                obj.Open();//打开通讯通道
-                TReturn retun = func(contact);
+                communicationObject.Open();//打开通讯通道
+                TReturn result = func(channel);
 
-                obj.Close();//关闭通讯通道
+                communicationObject.Close();//关闭通讯通道
 
-                return retun;
+                return result;
             }
             catch (CommunicationException)
             {
 
                 // A channel that failed in communication may be faulted, and Close on it would
                 // throw again, so it is aborted.
-                obj.Abort();
+                communicationObject.Abort();
                 throw;
             }
             catch (TimeoutException)
             {
-                obj.Abort();
+                communicationObject.Abort();
                 throw;
             }
             catch (Exception)
             {
                 // Other exceptions, such as those thrown by func, leave the channel usable, so it
                 // is closed normally.
-                obj.Close();
+                communicationObject.Close();
                 throw;
             }
             finally
