@@ -33,13 +33,11 @@ namespace Jalvodor.Wcf.Services
 
         static AccountService()
         {
-            var list = new List<Member>();
-            list.Add(new Member { MemberID = 3, UserName = "zhangsan", Email = "zhangsan@mail.example" });
-            list.Add(new Member { MemberID = 4, UserName = "lisi", Email = "lisi@mail.example" });
-            list.Add(new Member { MemberID = 5, UserName = "wangwu", Email = "wangwu@mail.example" });
-            list.Add(new Member { MemberID = 6, UserName = "zhaoliu", Email = "zhaoliu@mail.example" });
-
-            DataSource = list;
+            DataSource = new List<Member>();
+            DataSource.Add(new Member { MemberID = 3, UserName = "zhangsan", Email = "zhangsan@mail.example" });
+            DataSource.Add(new Member { MemberID = 4, UserName = "lisi", Email = "lisi@mail.example" });
+            DataSource.Add(new Member { MemberID = 5, UserName = "wangwu", Email = "wangwu@mail.example" });
+            DataSource.Add(new Member { MemberID = 6, UserName = "zhaoliu", Email = "zhaoliu@mail.example" });
         }
     }
 }
